@@ -33,7 +33,7 @@ public class video : MonoBehaviour
     private IEnumerator playVideo()
     {
         videoplayer.Prepare();
-        new WaitForSeconds(1f);
+        yield return new WaitForSeconds(1f);
         while (!videoplayer.isPrepared)
         {
             yield return new WaitForSeconds(1f);

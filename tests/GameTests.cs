@@ -28,10 +28,11 @@ public abstract class SceneTest
 public class IntroTests : SceneTest
 {
     [Fact]
-    public void IntroPlaysAfterTwoSecondsThenStoresFirstAndOpensMenu()
+    public void IntroPlaysAfterThreeSecondsThenStoresFirstAndOpensMenu()
     {
         var intro = Open<video>("video");
-        Program.Wait(1.5f);
+        // Prepared after 2 s, played a second later.
+        Program.Wait(2.5f);
         Assert.False(intro.videoplayer.isPlaying);
         Program.Wait(0.5f);
         Assert.True(intro.videoplayer.isPlaying && intro.audioSource.isPlaying && Shown("rawimage"));
