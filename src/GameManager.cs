@@ -17,7 +17,7 @@ public class GameManager : MonoBehaviour {
     public GameObject Level_Complete_Dialogbox;
     public GameObject Level_Fail;
     public GameObject[] Level_start_point;
-    int uservalue;
+    int levelNo;
     public GameObject[] Levels;
     public int temp;
     public GameObject Objective;
@@ -27,7 +27,7 @@ public class GameManager : MonoBehaviour {
     public GameObject[] CutSceneCam;
     public GameObject controlls;
     public static GameManager _Obj;
-    int soundss;
+    int sound;
     public GameObject[] audiosource;
 
     /// <summary>
@@ -58,15 +58,15 @@ public class GameManager : MonoBehaviour {
         // Clears any freeze carried over from the previous scene before the level setup below may
         // set it again.
         Time.timeScale = 1;
-        soundss = PlayerPrefs.GetInt("Sound");
+        sound = PlayerPrefs.GetInt("Sound");
         // Only 0 and 1 change the sources. Any other stored value leaves them as they are in the
         // scene. At least two entries are required.
-        if (soundss == 0)
+        if (sound == 0)
         {
             audiosource[0].GetComponent<AudioSource>().enabled = false;
             audiosource[1].GetComponent<AudioSource>().enabled = false;
         }
-        if (soundss == 1)
+        if (sound == 1)
         {
             audiosource[0].GetComponent<AudioSource>().enabled = true;
             audiosource[1].GetComponent<AudioSource>().enabled = true;
@@ -83,8 +83,8 @@ public class GameManager : MonoBehaviour {
             Destroy(gameObject);
         }
         QualitySettings.SetQualityLevel(quality);
-        uservalue = PlayerPrefs.GetInt("LevelNo");
-        Debug.Log(uservalue);
+        levelNo = PlayerPrefs.GetInt("LevelNo");
+        Debug.Log(levelNo);
         levelsActive();
     }
     void L1_cutsceneEnd()
@@ -141,7 +141,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void levelsActive()
     {
-        if (uservalue == 1)
+        if (levelNo == 1)
         {
             Objective.SetActive(true);
             Objective.transform.GetChild(0).gameObject.SetActive(true);
@@ -154,7 +154,7 @@ public class GameManager : MonoBehaviour {
             Invoke("L1_cutsceneEnd", 10);
 
         }
-        if (uservalue == 2)
+        if (levelNo == 2)
         {
             Objective.SetActive(true);
             Objective.transform.GetChild(1).gameObject.SetActive(true);
@@ -163,7 +163,7 @@ public class GameManager : MonoBehaviour {
             Levels[1].transform.GetChild(0).gameObject.SetActive(true);
             Invoke("L2_cutsceneEnd", 8);
         }
-        if (uservalue == 3)
+        if (levelNo == 3)
         {
             Objective.SetActive(true);
             Objective.transform.GetChild(2).gameObject.SetActive(true);
@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour {
             Levels[2].transform.GetChild(0).gameObject.SetActive(true);
             Invoke("L3_cutsceneEnd", 5);
         }
-        if (uservalue == 4)
+        if (levelNo == 4)
         {
             Objective.SetActive(true);
             Objective.transform.GetChild(3).gameObject.SetActive(true);
@@ -227,11 +227,11 @@ public class GameManager : MonoBehaviour {
     //Next
     public void Next()
     {
-        // a is the level just played, read before the increment. For example, a = 3 stores 4 and
-        // reloads GamePlay, while a = 4 stores 5 and goes to LevelSelection.
-        int a = PlayerPrefs.GetInt("LevelNo");
-        PlayerPrefs.SetInt("LevelNo", a + 1);
-        if (a < 4)
+        // playedLevel is read before the increment. For example, level 3 stores 4 and reloads
+        // GamePlay, while level 4 stores 5 and goes to LevelSelection.
+        int playedLevel = PlayerPrefs.GetInt("LevelNo");
+        PlayerPrefs.SetInt("LevelNo", playedLevel + 1);
+        if (playedLevel < 4)
         {
             SceneManager.LoadScene("GamePlay");
         }
@@ -245,9 +245,9 @@ public class GameManager : MonoBehaviour {
     {
         // The stored unlock value only ever rises. Finishing level 2 stores 3, but it keeps a
         // stored 4.
-        if (PlayerPrefs.GetInt("UnlockLevels") < (uservalue + 1))
+        if (PlayerPrefs.GetInt("UnlockLevels") < (levelNo + 1))
         {
-            PlayerPrefs.SetInt("UnlockLevels", uservalue + 1);
+            PlayerPrefs.SetInt("UnlockLevels", levelNo + 1);
         }
         Time.timeScale = 0f;
         Level_Complete_Dialogbox.SetActive(true);
