@@ -10,7 +10,7 @@ public class MainMenu : MonoBehaviour
     public GameObject highquality, Mediumquality, lowquality;
     public GameObject on, off;
     public GameObject audiosource;
-    int sounds;
+    int sound;
 
     public GameObject PrivacyDialogue;
 
@@ -19,15 +19,15 @@ public class MainMenu : MonoBehaviour
     {
         Time.timeScale = 1;
         // A missing key reads as 0, so sound stays off until AgreeButton or SoundOn saves 1.
-        sounds=PlayerPrefs.GetInt("Sound");
+        sound=PlayerPrefs.GetInt("Sound");
        
-        if(sounds==0)
+        if(sound==0)
         {
             audiosource.GetComponent<AudioSource>().enabled = false;
             on.SetActive(false);
             off.SetActive(true);
         }
-        if (sounds == 1)
+        if (sound == 1)
         {
             audiosource.GetComponent<AudioSource>().enabled = true;
             off.SetActive(false);
